@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// Teleporter that plays an animation, then moves the player to otherSide or destroys an item.
+/// </summary>
+public class TeleportPlayer : MonoBehaviour
+{
+    private enum status
+    {
+        empty,
+        player,
+        item
+    }
+
+    public GameObject otherSide;
+    private Animator _animator;
+    private GameObject _target ;
+    private status _status;
+
+    public void Start()
+    {
+        _animator = GetComponent<Animator>();
+    }
+
+    public void OnTriggerEnter(Collider other)
+    {
+        // Serves one target at a time until AnimationEnd resets it.
+        if (_status != status.empty)
+            return;
+        
+        // Needs a trigger collider tagged PlayerBody; the item branch covers such colliders with
+        // no KeyboardController parent.
+        if (other.isTrigger && other.tag == "PlayerBody")
+        {
+            var playerMessage = other.GetComponentInParent<KeyboardController>();
+            if (playerMessage != null)
+            {
+                // The KeyboardController's object is moved, not the collider.
+                _target = playerMessage.gameObject;
+                _animator.SetBool("isActivated", true);
+                _status = status.player;
+            }
+            else
+            {
+                _animator.SetBool("isActivated", true);
+                var item = other.GetComponentInParent<Rigidbody>();
+                _target = item.gameObject;
+                _status = status.item;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Called at the end of the animation; acts on the stored target and frees the teleporter.
+    /// </summary>
+    public void AnimationEnd()
+    {
+        if (_status == status.player)
+        {
+            _target.gameObject.transform.position = otherSide.transform.position;
+        }
+
+        if (_status == status.item)
+        {
+            Destroy(_target);
+        }
+
+        _status = status.empty;
+    }
+}
