@@ -17,7 +17,6 @@ public class GameTests : IDisposable
     public GameTests()
     {
         Console.SetOut(_console);
-        GameManager.gameManager = null;
         Game.Start();
     }
 

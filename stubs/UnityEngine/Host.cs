@@ -21,10 +21,10 @@ namespace UnityEngine
         private static HashSet<(Collider, Collider)> _contacts = new();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new();
 
-        /// <summary>Forgets every object, contact, key and scene, for a new start.</summary>
+        /// <summary>Destroys every object and forgets every contact, key and scene, for a new start.</summary>
         public static void Reset()
         {
-            objects.Clear();
+            objects.ToList().ForEach(Kill);
             destroying.Clear();
             _touching.Clear();
             _contacts.Clear();

@@ -1,5 +1,5 @@
-// A plain stand-in of Unity's Input System, written for this project: a keyboard that the host presses,
-// actions bound to its keys, and PlayerInput sending its actions as messages.
+// A plain stand-in of the Unity engine, written for this project: its Input System, with a keyboard that
+// the host presses, actions bound to its keys, and PlayerInput sending its actions as messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
