@@ -51,9 +51,10 @@ public class GameManager : MonoBehaviour
     public void SceneIsLoaded(Scene scene, LoadSceneMode mode)
     {
         // Player, camera target and start overlay are only set up when scene 1 loads alone,
-        // including reloads from Restart.
+        // including reloads from Restart, which also bring the scene index back to 1.
         if (mode == LoadSceneMode.Single && scene.buildIndex == 1)
         {
+            _currentSceneIndex = scene.buildIndex;
             _playerObject = Instantiate(PlayerPrefab);
             // Needs an object tagged SpawnPoint and a CameraScript in scene 1, or the following
             // lines fail.

@@ -20,7 +20,9 @@ public class ItemSpawner : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        _currentDelay -= Time.deltaTime;
+        // The timer holds while SpawnDelay is 0, which is how SwitchState pauses the spawner.
+        if (SpawnDelay != 0)
+            _currentDelay -= Time.deltaTime;
         // Once below zero an item appears and the timer restarts, so with SpawnDelay 2 roughly one
         // item per 2 seconds.
         if (_currentDelay < 0)
@@ -42,8 +44,8 @@ public class ItemSpawner : MonoBehaviour
         }
         else
         {
-            SpawnDelay = _previousDelay;
-            _previousDelay = _currentDelay;
+            _previousDelay = SpawnDelay;
+            SpawnDelay = 0;
         }
     }
 }

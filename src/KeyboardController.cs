@@ -33,6 +33,9 @@ public class KeyboardController : MonoBehaviour
         /// </summary>
         public void SetAction(InputAction action, Color activeColor, PlayerInterface myInterface)
         {
+            // A key drives one action: the one it drove before is freed first, binding and letter.
+            if (BindedAction != null)
+                LoseKey(activeColor, myInterface);
             KeyObject.GetComponent<SpriteRenderer>().color = activeColor;
             SetAction(action, myInterface);
         }
@@ -192,6 +195,16 @@ public class KeyboardController : MonoBehaviour
         _lightAction.canceled += e => UseLight(false);
     }
 
+    /// <summary>
+    /// The actions outlive this object, so they are turned off with it: no key drives a destroyed
+    /// player.
+    /// </summary>
+    private void OnDestroy()
+    {
+        foreach (var action in new[] { _forwardAction, _backAction, _leftAction, _rightAction, _interactAction, _lightAction })
+            action.Disable();
+    }
+
     void Start()
     {
         _rigidbody = GetComponent<Rigidbody>();
@@ -284,6 +297,21 @@ public class KeyboardController : MonoBehaviour
                       allKeys.Find(x => x.Key == keyValue.e).SetAction(_interactAction, ActiveKeyColor, MyInterface);
                     break;
             } 
+            // The fixed action leaves any other key that held it, so it keeps a single binding, and
+            // an action freed on the way moves to an idle key, as after a trap.
+            Keys owner = allKeys.Find(x => x.Key == key);
+            Keys holder = allKeys.Find(x => x != owner && x.BindedAction != null && x.BindedAction == owner.BindedAction);
+            if (holder != null)
+            {
+                holder.BindedAction.ChangeBinding(0).Erase();
+                holder.BindedAction = null;
+            }
+            Keys key1 = CheckUnusedKey();
+            InputAction action = CheckUnusedAction();
+            if (action != null && key1 != null)
+            {
+                key1.SetAction(action, MyInterface);
+            }
             return true;
         }
     }

@@ -26,6 +26,7 @@ public class Tapis : MonoBehaviour
 
     public void ChangeSpeed(float speed)
     {
+        this.speed = speed;
         _animator.speed = _animationSpeed * this.speed;
     }
 

@@ -104,6 +104,19 @@ public class GameTests : IDisposable
         Run("touch Player KeyQ", "touch Player KeyS", "touch Player KeyD", "touch Player KeyA", "touch Player KeyE", "step");
         Assert.Equal("ZSQDEA", Letters);
         Assert.Null(GameObject.Find("KeyQ"));
+
+        // Q drives back and X holds left, as a KeyAny and a trap could leave them: KeyQ swaps the two.
+        Game.Start();
+        Play();
+        Run("touch Player KeyS", "touch Player KeyD", "touch Player KeyA", "touch Player KeyE", "step");
+        KeyboardController.Keys Slot(char letter) => Controller.allKeys.Find(k => k.Key.ToString() == letter.ToString());
+        Slot('x').SetAvailable(Game.Active);
+        Slot('x').SetAction(Controller.CheckUnusedAction(), Ui);
+        Slot('s').LoseKey(Game.Lost, Ui);
+        Slot('q').SetAvailable(Game.Active);
+        Slot('q').SetAction(Controller.CheckUnusedAction(), Ui);
+        Run("touch Player KeyQ", "step");
+        Assert.Equal("ZXQDEA", Letters);
     }
 
     [Fact]
@@ -138,13 +151,24 @@ public class GameTests : IDisposable
     {
         Play();
         var player = Find("Player");
+        var running = player.GetComponent<Animator>();
         Run("call StartScreen StartGame");
         GameManager.gameManager.ShowDeath();
-        Run("step", "call DeathScreen Restart", "step");
+        Run("step", "call DeathScreen Restart", "step", "key z down");
         Assert.False(player);
+        Assert.False(running.GetBool("isRunning"));
         Assert.NotNull(Find("Player"));
         Assert.NotNull(GameObject.Find("StartScreen(Clone)"));
         Assert.Null(GameObject.Find("DeathScreen(Clone)"));
+
+        // A restart from scene 2 starts the levels over: the next scene is 2 again.
+        var loaded = -1;
+        SceneManager.sceneLoaded += (scene, mode) => loaded = scene.buildIndex;
+        Run("call GameManager StartNextScene", "step", "call GameManager ShowDeath", "step", "call DeathScreen Restart", "step");
+        Run("call GameManager StartNextScene", "step");
+        Assert.Equal(2, loaded);
+        // Only scene 1 gets a Player, so the camera of scene 2 has no target.
+        _console.GetStringBuilder().Clear();
     }
 
     [Fact]
@@ -316,6 +340,13 @@ public class GameTests : IDisposable
         Assert.Null(GameObject.Find("Item(Clone)"));
         Run("step 10");
         Assert.Equal(Find("ItemSpawnPoint").transform.position, Find("Item").transform.position);
+
+        // SwitchState pauses the spawner, and a second call goes on with its delay.
+        int Items() => Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == "Item(Clone)");
+        Run("call Spawner SwitchState", "step 200");
+        Assert.Equal(1, Items());
+        Run("call Spawner SwitchState", "step 100");
+        Assert.Equal(2, Items());
     }
 
     [Fact]

@@ -110,16 +110,23 @@ namespace UnityEngine
             destroying.Clear();
         }
 
+        /// <summary>Destroys an object with its children, or one component; each behaviour hears OnDestroy first.</summary>
         internal static void Kill(Object o)
         {
+            if (o.destroyed) return;
             if (o is GameObject g)
             {
                 foreach (Transform child in g.transform) Kill(child.gameObject);
                 g.transform.parent = null;
+                foreach (var m in g.GetComponents<MonoBehaviour>()) Message(m, "OnDestroy");
                 g.components.ForEach(c => c.destroyed = true);
                 objects.Remove(g);
             }
-            else if (o is Component c) c.gameObject.components.Remove(c);
+            else if (o is Component c)
+            {
+                if (c is MonoBehaviour) Message(c, "OnDestroy");
+                c.gameObject.components.Remove(c);
+            }
             o.destroyed = true;
         }
 
