@@ -62,11 +62,11 @@ public class Compresseur : MonoBehaviour
         {
             // Freezing comes first, so the crusher stops whether or not a key is taken.
             Hit();
-            var playerMessage = other.GetComponentInParent<KeyboardController>();
-            if (playerMessage)
+            var controller = other.GetComponentInParent<KeyboardController>();
+            if (controller)
             {
                 // A player loses a key instead of being destroyed.
-                playerMessage.LoseKey(KeyboardController.keyValue.any);
+                controller.LoseKey(KeyboardController.keyValue.any);
             }
             else 
                 Destroy(other.gameObject);

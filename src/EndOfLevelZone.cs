@@ -8,8 +8,8 @@ public class EndOfLevelZone : MonoBehaviour
         // KeyboardController on a parent.
         if (other.isTrigger && other.tag == "PlayerBody")
         {
-            var playerMessage = other.GetComponentInParent<KeyboardController>();
-            if (playerMessage != null)
+            var controller = other.GetComponentInParent<KeyboardController>();
+            if (controller != null)
             {
                 GameManager.gameManager.ShowVictory();
             }

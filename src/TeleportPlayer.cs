@@ -32,11 +32,11 @@ public class TeleportPlayer : MonoBehaviour
         // no KeyboardController parent.
         if (other.isTrigger && other.tag == "PlayerBody")
         {
-            var playerMessage = other.GetComponentInParent<KeyboardController>();
-            if (playerMessage != null)
+            var controller = other.GetComponentInParent<KeyboardController>();
+            if (controller != null)
             {
                 // The KeyboardController's object is moved, not the collider.
-                _target = playerMessage.gameObject;
+                _target = controller.gameObject;
                 _animator.SetBool("isActivated", true);
                 _status = status.player;
             }
