@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour
         _currentSceneIndex++;
         // The handler is added each time this runs; OnStartGame only calls it while the index is
         // still 0.
-        SceneManager.sceneLoaded += (scene, LoadSceneMode) => SceneIsLoaded(scene, LoadSceneMode);
+        SceneManager.sceneLoaded += (scene, mode) => SceneIsLoaded(scene, mode);
     }
 
     public void StartNextScene()

@@ -306,11 +306,11 @@ public class KeyboardController : MonoBehaviour
                 holder.BindedAction.ChangeBinding(0).Erase();
                 holder.BindedAction = null;
             }
-            Keys key1 = CheckUnusedKey();
+            Keys idleKey = CheckUnusedKey();
             InputAction action = CheckUnusedAction();
-            if (action != null && key1 != null)
+            if (action != null && idleKey != null)
             {
-                key1.SetAction(action, MyInterface);
+                idleKey.SetAction(action, MyInterface);
             }
             return true;
         }
@@ -404,11 +404,11 @@ public class KeyboardController : MonoBehaviour
         list[index].LoseKey(LostKeyColor, MyInterface) ;
         // The freed action moves to a random idle key, so an action is only lost while no idle key
         // exists.
-        Keys key1 = CheckUnusedKey();
+        Keys idleKey = CheckUnusedKey();
         InputAction action = CheckUnusedAction();
-        if (action != null && key1 != null)
+        if (action != null && idleKey != null)
         {
-            key1.SetAction(action, MyInterface);
+            idleKey.SetAction(action, MyInterface);
         }
     }
 
@@ -455,9 +455,9 @@ public class KeyboardController : MonoBehaviour
         Lamp.SetState(state);
     }
 
-    private void Interact(bool e)
+    private void Interact(bool pressed)
     {
-        if (e && _currentInteract != null)
+        if (pressed && _currentInteract != null)
         {
             _currentInteract.Interact();
         }

@@ -26,11 +26,11 @@ public class LampeScript : MonoBehaviour, InteractInterface
             Lights.ForEach((x) => { x.enabled = false; });
     }
 
-    public void SetIntensity(float f)
+    public void SetIntensity(float intensity)
     {
         Lights.ForEach((x) =>
         {
-            x.intensity = f;
+            x.intensity = intensity;
         });
     }
 
