@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Random = UnityEngine.Random;
@@ -47,7 +46,7 @@ public class KeyboardController : MonoBehaviour
         /// </summary>
         public void SetAction(InputAction action, PlayerInterface myInterface)
         {
-            var binding = action.AddBinding(BindingName);
+            action.AddBinding(BindingName);
             action.Enable();
             BindedAction = action;
             Available = true;
@@ -86,8 +85,7 @@ public class KeyboardController : MonoBehaviour
                 BindedAction.Disable();
                 // Erases binding index 0 only, which assumes SetAction left exactly one binding on
                 // the action.
-                var bindingSyntax = BindedAction.ChangeBinding(0);
-                bindingSyntax.Erase();
+                BindedAction.ChangeBinding(0).Erase();
 
                 switch (BindedAction.name)
                 {

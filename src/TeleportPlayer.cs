@@ -57,7 +57,7 @@ public class TeleportPlayer : MonoBehaviour
     {
         if (_status == status.player)
         {
-            _target.gameObject.transform.position = otherSide.transform.position;
+            _target.transform.position = otherSide.transform.position;
         }
 
         if (_status == status.item)

@@ -39,7 +39,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
         internal readonly List<Component> components = new();
         internal readonly bool live = Host.assets == 0;
         internal Func<GameObject> prefab;
