@@ -42,7 +42,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job01_Start()
+    public void Start_LoadsTheLevelWithOnePlayerAndOneManager()
     {
         var manager = GameManager.gameManager;
         Play();
@@ -62,7 +62,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job02_StartScreen()
+    public void StartScreen_StartGameRemovesTheOverlay()
     {
         Play();
         Run("call StartScreen StartGame", "step");
@@ -70,7 +70,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job03_Drive()
+    public void Drive_BoundKeysMoveAndTurnThePlayer()
     {
         Play();
         var player = Find("Player");
@@ -93,7 +93,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job04_Keys()
+    public void Pickups_BindTheirKeys()
     {
         Play();
         Run("touch Player KeyAny", "step");
@@ -120,7 +120,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job05_Trap()
+    public void Trap_TakesAKeyAndEndsTheGameWithNoneLeft()
     {
         Play();
         Run("touch Player KeyQ", "touch Player KeyS", "touch Player KeyD", "touch Player KeyA", "touch Player KeyE", "touch Player KeyAny", "step");
@@ -147,7 +147,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job06_Restart()
+    public void Restart_BringsANewPlayerAndStartsTheLevelsOver()
     {
         Play();
         var player = Find("Player");
@@ -172,7 +172,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job07_Exit()
+    public void Exit_ShowsVictoryAndGoesBackToTheMenu()
     {
         Play();
         Run("touch Player Exit", "step");
@@ -183,7 +183,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job08_NextScene()
+    public void StartNextScene_LoadsTheNextLevel()
     {
         Play();
         var loaded = -1;
@@ -195,7 +195,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job09_Pause()
+    public void Pause_OpensClosesAndQuits()
     {
         Play();
         Run("key escape down", "key escape up");
@@ -209,7 +209,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job10_Interact()
+    public void Interact_UsesTheTouchedInteractable()
     {
         Play();
         var light = Get<Light>("Lamp");
@@ -220,7 +220,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job11_Torch()
+    public void Torch_LightsWhileHeld()
     {
         Play();
         var light = Get<Light>("PlayerLamp");
@@ -231,7 +231,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job12_Lamp()
+    public void Lamp_StartsOffAndToggles()
     {
         Play();
         var lights = Find("Lamp").GetComponents<Light>();
@@ -242,7 +242,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job13_Switch()
+    public void Switch_TogglesItsAnimator()
     {
         Play();
         var animator = Get<Animator>("Switch");
@@ -252,7 +252,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job14_Lever()
+    public void Lever_SwapsItsChildrenAndStopsTheConveyor()
     {
         Play();
         Assert.False(Find("On").activeSelf);
@@ -265,7 +265,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job15_Crusher()
+    public void Crusher_FreezesOnAHitAndRecovers()
     {
         Play();
         var animator = Get<Animator>("Crusher");
@@ -287,7 +287,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job16_Grabber()
+    public void Grabber_CarriesThePlayerUntilReleased()
     {
         Play();
         var player = Find("Player");
@@ -306,7 +306,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job17_Teleporter()
+    public void Teleporter_MovesThePlayerAndDestroysAnItem()
     {
         Play();
         var player = Find("Player");
@@ -321,7 +321,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job18_Conveyor()
+    public void Conveyor_PushesThePlayerAlongItsUpAxis()
     {
         Play();
         var body = Get<Rigidbody>("Player");
@@ -333,7 +333,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job19_Spawner()
+    public void Spawner_MakesAnItemEverySpawnDelayUntilPaused()
     {
         Play();
         Run("step 95");
@@ -350,7 +350,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job20_Camera()
+    public void Camera_FollowsThePlayerOneUnitAFrame()
     {
         Play();
         var camera = Find("Camera").transform;
@@ -363,7 +363,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job21_Shadows()
+    public void Shadows_TurnOnWhenReceivingWasOff()
     {
         Play();
         var renderer = Get<SpriteRenderer>("Shadowed");
@@ -372,7 +372,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Job22_Walker()
+    public void Walker_MovesAndTurnsWhileKeysAreHeld()
     {
         Play();
         var walker = Find("Walker").transform;
