@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class TeleportPlayer : MonoBehaviour
 {
-    private enum status
+    private enum Status
     {
         empty,
         player,
@@ -15,7 +15,7 @@ public class TeleportPlayer : MonoBehaviour
     public GameObject otherSide;
     private Animator _animator;
     private GameObject _target ;
-    private status _status;
+    private Status _status;
 
     public void Start()
     {
@@ -25,7 +25,7 @@ public class TeleportPlayer : MonoBehaviour
     public void OnTriggerEnter(Collider other)
     {
         // Serves one target at a time until AnimationEnd resets it.
-        if (_status != status.empty)
+        if (_status != Status.empty)
             return;
         
         // Needs a trigger collider tagged PlayerBody; the item branch covers such colliders with
@@ -38,14 +38,14 @@ public class TeleportPlayer : MonoBehaviour
                 // The KeyboardController's object is moved, not the collider.
                 _target = controller.gameObject;
                 _animator.SetBool("isActivated", true);
-                _status = status.player;
+                _status = Status.player;
             }
             else
             {
                 _animator.SetBool("isActivated", true);
                 var item = other.GetComponentInParent<Rigidbody>();
                 _target = item.gameObject;
-                _status = status.item;
+                _status = Status.item;
             }
         }
     }
@@ -55,16 +55,16 @@ public class TeleportPlayer : MonoBehaviour
     /// </summary>
     public void AnimationEnd()
     {
-        if (_status == status.player)
+        if (_status == Status.player)
         {
             _target.transform.position = otherSide.transform.position;
         }
 
-        if (_status == status.item)
+        if (_status == Status.item)
         {
             Destroy(_target);
         }
 
-        _status = status.empty;
+        _status = Status.empty;
     }
 }
